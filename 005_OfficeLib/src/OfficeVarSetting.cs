@@ -1,0 +1,186 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using NetOffice;
+using NetOffice.ExcelApi.Enums;
+using NetOffice.WordApi.Enums;
+using NetOffice.ExcelApi;
+using NetOffice.WordApi;
+using Application = NetOffice.WordApi.Application;
+using Path = System.IO.Path;
+using Shape = NetOffice.WordApi.Shape;
+using Q = Question;
+
+namespace OfficeLib
+{
+    public class OfficeVarSetting
+    {
+        private String filename;
+        private String backup;
+
+        // Word
+        private NetOffice.WordApi.Application wordApp;
+        private NetOffice.WordApi.Document wordDoc;
+
+        // Excel
+        private NetOffice.ExcelApi.Application excelApp;
+        private NetOffice.ExcelApi.Workbook excelWB;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public OfficeVarSetting(Q.QuestionGroupType qgt)
+        {
+
+        }
+
+        /// <summary>
+        /// Returns false only when both names are empty, or when the user was warned because a
+        /// needed source and the template are both missing.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool InitFile(String sourceName, String destinaName, Boolean setget)
+        {
+            // Both names empty means there is nothing to copy, so the call fails without touching
+            // the fields. A null name is not treated as empty here.
+            if (sourceName == String.Empty && destinaName == String.Empty)
+            {
+                return false;
+            }
+            else if (sourceName == String.Empty)
+            {
+                filename = destinaName;
+
+                // With setget true, the working file is created from the template only when it
+                // does not exist yet. An existing file is left untouched.
+                if (setget)
+                {
+                    FileInfo origin = new FileInfo(filename);
+                    if (!origin.Exists)
+                    {
+                        string currentDir = AppDomain.CurrentDomain.BaseDirectory;
+                        // The template is resolved against the application base directory, not the
+                        // current working directory, so it is found wherever the process was
+                        // started from.
+                        String temPath = Path.Combine(currentDir, @"API\temPt.doc");
+
+                        FileInfo temp = new FileInfo(temPath);
+
+                        if (temp.Exists)
+                        {
+                            File.Copy(temp.FullName, origin.FullName, true);
+                        }
+                        else
+                        {
+                            MessageBox.Show("文件不存在。请重新配置设定。", "文件状态", MessageBoxButtons.OK);
+                            return false;
+                        }
+                    }
+                }
+            }
+            else if (destinaName == String.Empty)
+            {
+                backup = sourceName;
+
+                // Here setget false resets the backup file to the bundled template. If the
+                // template is missing, nothing happens and true is still returned.
+                if (!setget)
+                {
+                    FileInfo origin = new FileInfo(backup);
+
+                    string currentDir = AppDomain.CurrentDomain.BaseDirectory;
+                    string temPath = Path.Combine(currentDir, @"API\temPt.doc");
+
+                    FileInfo temp = new FileInfo(temPath);
+
+                    if (temp.Exists)
+                    {
+                        File.Copy(temp.FullName, origin.FullName, true);
+                    }
+                }
+            }
+            else
+            {
+                filename = destinaName;
+                backup = sourceName;
+
+                // With setget true, the working file is refreshed from the backup. If there is no
+                // backup, the bundled template is used instead, and the working file is
+                // overwritten either way.
+                if (setget)
+                {
+                    FileInfo origin = new FileInfo(filename);
+                    FileInfo destan = new FileInfo(backup);
+
+                    if (destan.Exists)
+                    {
+                        File.Copy(destan.FullName, origin.FullName, true);
+                    }
+                    else
+                    {
+                        string currentDir = AppDomain.CurrentDomain.BaseDirectory;
+                        String temPath = Path.Combine(currentDir, @"API\temPt.doc");
+
+                        FileInfo temp = new FileInfo(temPath);
+
+                        if (temp.Exists)
+                        {
+                            File.Copy(temp.FullName, origin.FullName, true);
+                        }
+                        else
+                        {
+                            MessageBox.Show("文件不存在。请重新配置设定。", "文件状态", MessageBoxButtons.OK);
+                            return false;
+                        }
+                    }
+                }
+                else
+                {
+                    // With setget false, the copy runs the other way, from the working file to the
+                    // backup. A missing working file only shows the warning, and the method still
+                    // returns true.
+                    FileInfo origin = new FileInfo(filename);
+                    FileInfo destan = new FileInfo(backup);
+
+                    if (origin.Exists)
+                    {
+                        File.Copy(origin.FullName, destan.FullName, true);
+                    }
+                    else
+                    {
+                        MessageBox.Show("文件不存在。请重新配置设定。", "文件状态", MessageBoxButtons.OK);
+                    }
+                }
+            }
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetWordAttribute(String varTemp)
+        {
+
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Boolean GetWordAttribute(String defaultvalue)
+        {
+            bool success = false;
+
+            return success;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetExcelAttribute(String sheetname)
+        {
+
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Boolean GetExcelAttribute(String sheetname)
+        {
+            bool success = false;
+
+            return success;
+        }
+    }
+}
