@@ -1,0 +1,10 @@
+namespace Solution
+{
+    public enum FileCategory
+    {
+    }
+
+    public enum MediaCategory
+    {
+    }
+}
