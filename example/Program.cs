@@ -1,0 +1,33 @@
+using System;
+using System.Data;
+using DataAccessLayer;
+using Individuation;
+using ValrelioState;
+
+// Example: calls the library jobs against a started SQL Server (or its stand-in) and prints what comes back.
+// Arguments: SERVER (e.g. "127.0.0.1,PORT;User ID=sa;Password=x;Database=DreamTB") SUBJECT CERT KEY
+static class Program
+{
+    static void Main(string[] args)
+    {
+        string server = args[0], conString = "Data Source=" + server;
+
+        GTPDBManager gtp = new GTPDBManager(server);
+        gtp.CheckVALRELIO();
+        gtp.SetGTPSL(true, args[1]);
+        bool has = false;
+        string subject = null;
+        gtp.GetGTPSL(ref has, ref subject);
+        Console.WriteLine("status: Has={0} subject={1}", has, subject);
+
+        DataAccess da = new DataAccess(conString);
+        DataTable dt;
+        da.Execute("if not exists (select * from [DreamTB]..sysobjects where id = object_id(N'[WebStdCert]') and OBJECTPROPERTY(id, N'IsUserTable') = 1) create table [WebStdCert]([CertType] [smallint] not null, [Cert] [bigint] not null)");
+        da.Execute("delete from [WebStdCert] where [CertType] = 1; insert into [WebStdCert]([CertType], [Cert]) values (1, @p0)", out dt, long.Parse(args[2]));
+        byte[] cert = null, key = BitConverter.GetBytes(long.Parse(args[3]));
+        VALRELIOIndividuation.GetIndividuation(conString, 1, ref cert);
+        VALRELIOIndividuation.SetIndividuation(conString, 1, ref key);
+        Console.WriteLine("cert: {0}", BitConverter.ToString(cert));
+        Console.WriteLine("masked key: {0}", BitConverter.ToString(key));
+    }
+}
