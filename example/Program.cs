@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using DataAccessLayer;
+using System.IO;
 using Individuation;
+using OfficeLib;
 using ValrelioState;
 
 // Example: calls the library jobs against a started SQL Server (or its stand-in) and prints what comes back.
@@ -29,5 +31,13 @@ static class Program
         VALRELIOIndividuation.SetIndividuation(conString, 1, ref key);
         Console.WriteLine("cert: {0}", BitConverter.ToString(cert));
         Console.WriteLine("masked key: {0}", BitConverter.ToString(key));
+
+        string work = Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid() + ".doc");
+        OfficeVarSetting office = new OfficeVarSetting(Question.QuestionGroupType.QGT_WORD);
+        Console.WriteLine("InitFile: {0}", office.InitFile("", work, true));
+        office.SetWordAttribute(args[1]);
+        Console.WriteLine("Word attribute {0}: {1}, other: {2}", args[1], office.GetWordAttribute(args[1]), office.GetWordAttribute("other"));
+        office.SetExcelAttribute(args[1]);
+        Console.WriteLine("Excel sheet {0}: {1}, other: {2}", args[1], office.GetExcelAttribute(args[1]), office.GetExcelAttribute("other"));
     }
 }

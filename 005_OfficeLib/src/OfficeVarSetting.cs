@@ -28,10 +28,16 @@ namespace OfficeLib
         private NetOffice.ExcelApi.Application excelApp;
         private NetOffice.ExcelApi.Workbook excelWB;
 
+        // 题目分组（Word 或 Excel）
+        private Q.QuestionGroupType groupType;
+
+        // 文档变量名
+        private const String VarName = "OfficeVarSetting";
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public OfficeVarSetting(Q.QuestionGroupType qgt)
         {
-
+            groupType = qgt;
         }
 
         /// <summary>
@@ -158,7 +164,17 @@ namespace OfficeLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetWordAttribute(String varTemp)
         {
-
+            wordApp = new Application();
+            wordDoc = wordApp.Documents.Open(filename);
+            foreach (Variable v in wordDoc.Variables)
+            {
+                if (v.Name == VarName) v.Delete();
+            }
+            wordDoc.Variables.Add(VarName, varTemp);
+            wordDoc.Save();
+            wordDoc.Close();
+            wordApp.Quit();
+            wordApp.Dispose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -166,19 +182,49 @@ namespace OfficeLib
         {
             bool success = false;
 
+            wordApp = new Application();
+            wordDoc = wordApp.Documents.Open(filename);
+            foreach (Variable v in wordDoc.Variables)
+            {
+                if (v.Name == VarName) success = v.Value == defaultvalue;
+            }
+            wordDoc.Close(WdSaveOptions.wdDoNotSaveChanges);
+            wordApp.Quit();
+            wordApp.Dispose();
+
             return success;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetExcelAttribute(String sheetname)
         {
-
+            excelApp = new NetOffice.ExcelApi.Application();
+            excelApp.DisplayAlerts = false;
+            excelWB = excelApp.Workbooks.Open(filename);
+            Worksheet sheet = (Worksheet)excelWB.Worksheets.Add();
+            sheet.Name = sheetname;
+            sheet.Visible = XlSheetVisibility.xlSheetHidden;
+            excelWB.Save();
+            excelWB.Close();
+            excelApp.Quit();
+            excelApp.Dispose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean GetExcelAttribute(String sheetname)
         {
             bool success = false;
+
+            excelApp = new NetOffice.ExcelApi.Application();
+            excelApp.DisplayAlerts = false;
+            excelWB = excelApp.Workbooks.Open(filename);
+            foreach (Worksheet sheet in excelWB.Worksheets)
+            {
+                if (sheet.Name == sheetname) success = true;
+            }
+            excelWB.Close(false);
+            excelApp.Quit();
+            excelApp.Dispose();
 
             return success;
         }
