@@ -1,0 +1,18 @@
+// Stand-in for Access (the Jet engine reached through OLE DB): the provider name "System.Data.OleDb" is mapped
+// to this factory by the configuration of whatever runs it (see app.config in tests/ and example/). It hands
+// on to SQLite (Mono.Data.Sqlite): the Access file is an SQLite file.
+using System.Data.Common;
+using Mono.Data.Sqlite;
+
+namespace AccessStandIn
+{
+    public sealed class JetFactory : DbProviderFactory
+    {
+        public static readonly JetFactory Instance = new JetFactory();
+
+        public override DbConnection CreateConnection()
+        {
+            return new SqliteConnection();
+        }
+    }
+}
