@@ -10,3 +10,15 @@ public static class StandIn
 
     public static string ConnectionString { get { return "Data Source=" + Server; } }
 }
+
+/// <summary>The session schema applied once on the stand-in.</summary>
+public static class SessionDb
+{
+    public static readonly string ConString = Apply();
+
+    private static string Apply()
+    {
+        new DataAccessLayer.DataAccess(StandIn.ConnectionString).Execute(File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "sql", "Session.sql")));
+        return StandIn.ConnectionString;
+    }
+}
