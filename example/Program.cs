@@ -4,10 +4,11 @@ using DataAccessLayer;
 using System.IO;
 using Individuation;
 using OfficeLib;
+using Session;
 using ValrelioState;
 
 // Example: calls the library jobs against a started SQL Server (or its stand-in) and prints what comes back.
-// Arguments: SERVER (e.g. "127.0.0.1,PORT;User ID=sa;Password=x;Database=DreamTB") SUBJECT CERT KEY
+// Arguments: SERVER (e.g. "127.0.0.1,PORT;User ID=sa;Password=x;Database=DreamTB") SUBJECT CERT KEY STUDENT LEFTTIME
 static class Program
 {
     static void Main(string[] args)
@@ -39,5 +40,22 @@ static class Program
         Console.WriteLine("Word attribute {0}: {1}, other: {2}", args[1], office.GetWordAttribute(args[1]), office.GetWordAttribute("other"));
         office.SetExcelAttribute(args[1]);
         Console.WriteLine("Excel sheet {0}: {1}, other: {2}", args[1], office.GetExcelAttribute(args[1]), office.GetExcelAttribute("other"));
+    
+
+        da.Execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sql", "Session.sql")));
+        ExamSession es = new ExamSession(conString);
+        SessionInfo si = new SessionInfo { SessionID = Guid.NewGuid(), SolutionID = Guid.NewGuid(), StudentNumber = args[4] };
+        es.InsertNewSession(si);
+        ExamSession.UpdateState(conString, si.SessionID, 1);
+        ExamSession.UpdateLeftTime(conString, si.SessionID, long.Parse(args[5]));
+        es.GetSession(ref si);
+        Console.WriteLine("session {0}: student {1}, state {2}, left time {3}", si.SessionID, si.StudentNumber, si.State, si.LeftTime);
+
+        string mdb = Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid() + ".mdb");
+        es.ExportToAccess(si.SolutionID, mdb);
+        es.BeforeInport += (s, e) => Console.WriteLine("BeforeInport: {0} students", e.InportStudentCount);
+        es.Inporting += (s, e) => Console.WriteLine("Inporting: {0} of {1}", e.InportCount, e.ListCount);
+        es.InportError += (s, e) => Console.WriteLine("InportError: {0}", e.ErrorInfo);
+        es.InportFromAccess(Guid.NewGuid(), mdb);
     }
 }
