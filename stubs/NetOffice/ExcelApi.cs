@@ -53,10 +53,8 @@ namespace NetOffice.ExcelApi
             File.WriteAllLines(sheetFile, Worksheets.Items.Select(s => s.Name + "\t" + (int)s.Visible));
         }
 
-        public void Close(bool saveChanges = false)
-        {
-            if (saveChanges) Save();
-        }
+        // Changes not saved with Save() are dropped.
+        public void Close(bool saveChanges = false) { }
     }
 
     public class Sheets : IEnumerable

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace NetOffice.WordApi.Enums
 {
-    public enum WdSaveOptions { wdDoNotSaveChanges = 0, wdSaveChanges = -1 }
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0 }
 }
 
 namespace NetOffice.WordApi
@@ -53,10 +53,8 @@ namespace NetOffice.WordApi
             File.WriteAllLines(varFile, Variables.Items.Select(v => v.Name + "=" + v.Value));
         }
 
-        public void Close(Enums.WdSaveOptions saveChanges = Enums.WdSaveOptions.wdDoNotSaveChanges)
-        {
-            if (saveChanges == Enums.WdSaveOptions.wdSaveChanges) Save();
-        }
+        // Changes not saved with Save() are dropped.
+        public void Close(Enums.WdSaveOptions saveChanges = Enums.WdSaveOptions.wdDoNotSaveChanges) { }
     }
 
     public class Variables : IEnumerable
@@ -78,7 +76,7 @@ namespace NetOffice.WordApi
     {
         private readonly Variables owner;
         public string Name { get; }
-        public string Value { get; set; }
+        public string Value { get; }
 
         internal Variable(Variables owner, string name, string value) { this.owner = owner; Name = name; Value = value; }
 

@@ -255,7 +255,7 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"if\s+" + exists + @"begin\s+truncate\s+table\s+\[?(\w+)\]?\s*end", m =>
                 new SqliteCommand("select count(*) from sqlite_master where type = 'table' and name = '" + m.Groups[1].Value + "'", db).ExecuteScalar().ToString() == "0"
                     ? "" : "delete from [" + m.Groups[2].Value + "]", I);
-            sql = Regex.Replace(sql, @"\[(bit|bigint|int|smallint|tinyint|real|float|varchar|nvarchar|char|nchar|text|ntext|image|varbinary|uniqueidentifier|datetime)\]", "$1", I);
+            sql = Regex.Replace(sql, @"\[(bit|bigint|int|smallint|real|float|varchar|nvarchar|char|nchar|text|ntext|image|varbinary|uniqueidentifier|datetime)\]", "$1", I);
             sql = Regex.Replace(sql, @"\binsert\s+(?!into\b)", "insert into ", I);
             sql = Regex.Replace(sql, @"\bN'", "'");
             sql = Regex.Replace(sql, @"getdate\(\)", "datetime('now','localtime')", I);
@@ -265,7 +265,7 @@ namespace SqlServerStandIn
             return sql;
         }
 
-        private enum Wire { Bit, Int1, Int2, Int4, Int8, Real, Float, Guid, DateTime, Binary, Text }
+        private enum Wire { Bit, Int2, Int4, Int8, Real, Float, Guid, DateTime, Binary, Text }
 
         // Column types follow the declared types; a computed column takes the type of its values.
         private static Wire WireType(string decl, List<object[]> rows, int col)
@@ -274,7 +274,6 @@ namespace SqlServerStandIn
             if (decl.Contains("bit") || decl.Contains("bool")) return Wire.Bit;
             if (decl.Contains("bigint") || decl.Contains("integer")) return Wire.Int8;
             if (decl.Contains("smallint")) return Wire.Int2;
-            if (decl.Contains("tinyint")) return Wire.Int1;
             if (decl.Contains("int")) return Wire.Int4;
             if (decl.Contains("real")) return Wire.Real;
             if (decl.Contains("float") || decl.Contains("double")) return Wire.Float;
@@ -296,8 +295,8 @@ namespace SqlServerStandIn
             return Wire.Text;
         }
 
-        private static readonly byte[] TypeInfo = { 0x68, 0x26, 0x26, 0x26, 0x26, 0x6D, 0x6D, 0x24, 0x6F, 0xA5, 0xE7 };
-        private static readonly byte[] Sizes = { 1, 1, 2, 4, 8, 4, 8, 16, 8 };
+        private static readonly byte[] TypeInfo = { 0x68, 0x26, 0x26, 0x26, 0x6D, 0x6D, 0x24, 0x6F, 0xA5, 0xE7 };
+        private static readonly byte[] Sizes = { 1, 2, 4, 8, 4, 8, 16, 8 };
 
         private static void Result(BinaryWriter w, SqliteDataReader reader)
         {
@@ -355,7 +354,6 @@ namespace SqlServerStandIn
                     string s = v as string;
                     w.Write(s != null ? s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase) : Convert.ToInt64(v) != 0);
                     break;
-                case Wire.Int1: w.Write(Convert.ToByte(v)); break;
                 case Wire.Int2: w.Write(Convert.ToInt16(v)); break;
                 case Wire.Int4: w.Write(Convert.ToInt32(v)); break;
                 case Wire.Int8: w.Write(Convert.ToInt64(v)); break;
