@@ -31,6 +31,8 @@ public class InternetOptionsTests
         Ctrl<TextBox>(f, "txtHomePage").Text = "http://exam.local/";
         Ctrl<CheckBox>(f, "chkDeleteHistory").Checked = true;
         Ctrl<NumericUpDown>(f, "numHistoryDays").Value = 7;
+        CommonWay.SetStruVal(CommonWay.LeafKey + "4", "边框", "chkDeleteHistory", "FlatAppearance.BorderSize", "1");
+        Ctrl<CheckBox>(f, "chkDeleteHistory").FlatAppearance.BorderSize = 3;
         f.AcceptButton.PerformClick();
         Assert.Contains("PropValue=\"http://exam.local/\"", File.ReadAllText(xml));
 
@@ -38,6 +40,7 @@ public class InternetOptionsTests
         Assert.Equal("http://exam.local/", Ctrl<TextBox>(f, "txtHomePage").Text);
         Assert.True(Ctrl<CheckBox>(f, "chkDeleteHistory").Checked);
         Assert.Equal(7, Ctrl<NumericUpDown>(f, "numHistoryDays").Value);
+        Assert.Equal(3, Ctrl<CheckBox>(f, "chkDeleteHistory").FlatAppearance.BorderSize);
         f.Close();
 
         f = Open(xml, "retry");

@@ -10,10 +10,10 @@ namespace ValrelioState
         private string databaseName = "";//GTP数据库SQLServer名称
         public GTPDBManager(String InfoDBConnectionString)
         {
-            // The argument is used as the server part of the connection string and also as the
-            // database name in ClearGTPDB.
+            // The argument is the server part of the connection string; ClearGTPDB looks for the
+            // table in DreamTB, the database that CheckVALRELIO checks.
             connectionString = "server=" + InfoDBConnectionString;
-            databaseName = InfoDBConnectionString;
+            databaseName = "DreamTB";
         }
         public void CheckVALRELIO()
         {

@@ -114,10 +114,13 @@ namespace InternetExplorer
                         {
                             string[] OProps = SCtrl.PropName.Split('.');
                             PropertyDescriptor PropD = GetCtrlProp(oCtrl.GetType(), OProps[0]);
+                            // A dotted name walks into nested objects; PropOwner holds the last one.
+                            object PropOwner = oCtrl;
                             for (int jProp = 1; jProp < OProps.Length; jProp++)
                             {
                                 if (PropD == null)  break;
-                                PropD = GetCtrlProp(PropD.GetType(), OProps[jProp]);
+                                PropOwner = PropD.GetValue(PropOwner);
+                                PropD = GetCtrlProp(PropD.PropertyType, OProps[jProp]);
                             }
                             if (PropD != null)
                             {
@@ -125,11 +128,11 @@ namespace InternetExplorer
                                 {            
                                     // Convert.ChangeType handles only IConvertible targets such as
                                     // string, bool and int.
-                                    PropD.SetValue(oCtrl, Convert.ChangeType(SCtrl.PropValue, PropD.PropertyType));
+                                    PropD.SetValue(PropOwner, Convert.ChangeType(SCtrl.PropValue, PropD.PropertyType));
                                 }
                                 else
                                 {     
-                                     SCtrl.PropValue = PropD.GetValue(oCtrl).ToString();
+                                     SCtrl.PropValue = PropD.GetValue(PropOwner).ToString();
                                    // SCtrl is a struct copy, so the change must be written back.
                                    DSCtrl[LeafKey + DKey.ToString()] = SCtrl;
                                 }

@@ -250,6 +250,10 @@ namespace SqlServerStandIn
         private string Rewrite(string sql)
         {
             const RegexOptions I = RegexOptions.IgnoreCase | RegexOptions.Singleline;
+            // The file holds the one database, DreamTB; a name in any other fails as on the server.
+            Match other = Regex.Match(sql, @"\[([^\]]*)\]\.\.");
+            if (other.Success && !other.Groups[1].Value.Equals("DreamTB", StringComparison.OrdinalIgnoreCase))
+                throw new Exception("Database '" + other.Groups[1].Value + "' does not exist.");
             const string exists = @"exists\s*\(\s*select\s+\*\s+from\s+[^()]*?sysobjects\s+where\s+id\s*=\s*object_id\(N?'\[?(\w+)\]?'\)\s+and\s+OBJECTPROPERTY\(id,\s*N?'IsUserTable'\)\s*=\s*1\s*\)\s*";
             sql = Regex.Replace(sql, @"if\s+not\s+" + exists + @"create\s+table", "create table if not exists", I);
             sql = Regex.Replace(sql, @"if\s+" + exists + @"begin\s+truncate\s+table\s+\[?(\w+)\]?\s*end", m =>
