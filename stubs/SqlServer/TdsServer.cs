@@ -18,6 +18,8 @@ namespace SqlServerStandIn
     {
         private readonly TcpListener listener;
         private readonly SqliteConnection db;
+        // The file holds the one database, named as the project's SQL names it.
+        private const string Database = "DreamTB";
 
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
@@ -119,7 +121,7 @@ namespace SqlServerStandIn
 
         private static void Login(BinaryWriter w)
         {
-            Token(w, 0xE3, t => { t.Write((byte)1); BVarChar(t, "DreamTB"); BVarChar(t, "master"); });
+            Token(w, 0xE3, t => { t.Write((byte)1); BVarChar(t, Database); BVarChar(t, "master"); });
             Token(w, 0xE3, t => { t.Write(new byte[] { 7, 5, 0x09, 0x04, 0xD0, 0x00, 0x34, 0 }); });
             Token(w, 0xAD, t => { t.Write((byte)1); t.Write(new byte[] { 0x74, 0, 0, 4 }); BVarChar(t, "SqlServerStandIn"); t.Write(new byte[] { 15, 0, 0, 0 }); });
             Done(w, 0, 0);
@@ -250,9 +252,9 @@ namespace SqlServerStandIn
         private string Rewrite(string sql)
         {
             const RegexOptions I = RegexOptions.IgnoreCase | RegexOptions.Singleline;
-            // The file holds the one database, DreamTB; a name in any other fails as on the server.
+            // A name in any other database fails as on the server.
             Match other = Regex.Match(sql, @"\[([^\]]*)\]\.\.");
-            if (other.Success && !other.Groups[1].Value.Equals("DreamTB", StringComparison.OrdinalIgnoreCase))
+            if (other.Success && !other.Groups[1].Value.Equals(Database, StringComparison.OrdinalIgnoreCase))
                 throw new Exception("Database '" + other.Groups[1].Value + "' does not exist.");
             const string exists = @"exists\s*\(\s*select\s+\*\s+from\s+[^()]*?sysobjects\s+where\s+id\s*=\s*object_id\(N?'\[?(\w+)\]?'\)\s+and\s+OBJECTPROPERTY\(id,\s*N?'IsUserTable'\)\s*=\s*1\s*\)\s*";
             sql = Regex.Replace(sql, @"if\s+not\s+" + exists + @"create\s+table", "create table if not exists", I);
