@@ -17,7 +17,7 @@ namespace ValrelioState
         }
         public void CheckVALRELIO()
         {
-            DataAccess pppp = new DataAccess(connectionString);
+            DataAccess dataAccess = new DataAccess(connectionString);
 
             String sql = "";
             //检查GTP001【InfoTB】数据表是否存在--------------
@@ -27,13 +27,13 @@ namespace ValrelioState
             sql += "[subjectValue] [varchar] (20) null";
             sql += ") ";
 
-            pppp.Execute(sql);
+            dataAccess.Execute(sql);
         }
 
         #region 清除GTP数据库数据表记录
         public void ClearGTPDB()
         {
-            DataAccess pppp = new DataAccess(connectionString);
+            DataAccess dataAccess = new DataAccess(connectionString);
             string sql = "";
             sql +=      "IF EXISTS";
             // Doubling "]" keeps the name inside its brackets, so the generated SQL stays well
@@ -45,7 +45,7 @@ namespace ValrelioState
             // record.
             sql += "	truncate table [VALRELIO001]";
             sql += "END ";
-            pppp.Execute(sql);
+            dataAccess.Execute(sql);
         }
         #endregion
         //获取GTPBSL的信息
@@ -53,10 +53,10 @@ namespace ValrelioState
         { 
             try
             {
-                DataAccess pppp = new DataAccess(connectionString);
+                DataAccess dataAccess = new DataAccess(connectionString);
                 string sql = "select top 1 [Has],[subjectValue] from [VALRELIO001] ";
                 DataTable dt;
-                pppp.Execute(sql, out dt);
+                dataAccess.Execute(sql, out dt);
 
                 // When the table is empty, the ref arguments keep the values the caller passed in.
                 if (dt.Rows.Count > 0)
@@ -78,11 +78,11 @@ namespace ValrelioState
        //表 VALRELIO001 是否存在记录
         private Boolean IsExistVALRELIO001()
         {
-            DataAccess pppp = new DataAccess(connectionString);
+            DataAccess dataAccess = new DataAccess(connectionString);
 
             String sql = "select 1 from [VALRELIO001] ";
             DataTable dt;
-            pppp.Execute(sql, out dt);
+            dataAccess.Execute(sql, out dt);
             if (dt.Rows.Count > 0)
             { return true; }
             else { return false; }
@@ -90,7 +90,7 @@ namespace ValrelioState
         //增GTPSL的记录
         private void AddGTPSL(Boolean Has, string subjectValue)
         {
-            DataAccess pppp = new DataAccess(connectionString);
+            DataAccess dataAccess = new DataAccess(connectionString);
 
             string sql = "";
             sql = "insert [VALRELIO001]([Has],[subjectValue]) values ('";
@@ -98,12 +98,12 @@ namespace ValrelioState
             // or 0.
             sql += Has.ToString() + "','";
             sql += (subjectValue ?? "").Replace("'", "''") + "')";
-            pppp.Execute(sql);
+            dataAccess.Execute(sql);
         }
         //设GTPSL的信息
         public void SetGTPSL(Boolean Has, string subjectValue)
         {
-            DataAccess pppp = new DataAccess(connectionString);
+            DataAccess dataAccess = new DataAccess(connectionString);
 
             // An UPDATE on an empty table changes zero rows, so the first write must insert the
             // record instead.
@@ -117,7 +117,7 @@ namespace ValrelioState
                 // hold a single status record.
                 String sql = "update [VALRELIO001] set [Has] = " + ((Has == true) ? 1 : 0);
                 sql += ",[subjectValue] = '" + (subjectValue ?? "").Replace("'", "''") + "'";
-                pppp.Execute(sql);
+                dataAccess.Execute(sql);
             }
         }
 
@@ -126,10 +126,10 @@ namespace ValrelioState
         {
             try
             {
-                DataAccess pppp = new DataAccess(connectionString);
+                DataAccess dataAccess = new DataAccess(connectionString);
                 string sql = "select top 1 [Has] from [VALRELIO001] ";
                 DataTable dt;
-                pppp.Execute(sql, out dt);
+                dataAccess.Execute(sql, out dt);
 
                 if (dt.Rows.Count > 0)
                 {
@@ -144,7 +144,7 @@ namespace ValrelioState
         //设GTPBHas的信息
         public void SetHasGTPSL(Boolean Has)
         {
-            DataAccess pppp = new DataAccess(connectionString);
+            DataAccess dataAccess = new DataAccess(connectionString);
 
             if (IsExistVALRELIO001() == false)   //当了避免出错  预先添加一条记录
             {
@@ -155,7 +155,7 @@ namespace ValrelioState
             else
             {
                 String sql = "update [VALRELIO001] set [Has] = " + ((Has == true) ? 1 : 0);
-                pppp.Execute(sql);
+                dataAccess.Execute(sql);
             }
         }
     }
