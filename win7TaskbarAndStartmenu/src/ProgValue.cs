@@ -136,7 +136,7 @@ namespace win7TaskbarAndStartmenu
                             if (p != null)
                             {
                                 //获取原值
-                                object objstruVal = ((struVal)f[x].GetValue(null));
+                                object objstruVal = f[x].GetValue(null);
                                 switch (c.Name)
                                 {
                                     case "lsvTheame":
