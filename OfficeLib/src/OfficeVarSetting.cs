@@ -61,20 +61,20 @@ namespace OfficeLib
                 // does not exist yet. An existing file is left untouched.
                 if (setget)
                 {
-                    FileInfo origin = new FileInfo(filename);
-                    if (!origin.Exists)
+                    FileInfo workFile = new FileInfo(filename);
+                    if (!workFile.Exists)
                     {
                         string currentDir = AppDomain.CurrentDomain.BaseDirectory;
                         // The template is resolved against the application base directory, not the
                         // current working directory, so it is found wherever the process was
                         // started from.
-                        String temPath = Path.Combine(currentDir, @"API\temPt.doc");
+                        String templatePath = Path.Combine(currentDir, @"API\temPt.doc");
 
-                        FileInfo temp = new FileInfo(temPath);
+                        FileInfo template = new FileInfo(templatePath);
 
-                        if (temp.Exists)
+                        if (template.Exists)
                         {
-                            File.Copy(temp.FullName, origin.FullName, true);
+                            File.Copy(template.FullName, workFile.FullName, true);
                         }
                         else
                         {
@@ -92,16 +92,16 @@ namespace OfficeLib
                 // template is missing, nothing happens and true is still returned.
                 if (!setget)
                 {
-                    FileInfo origin = new FileInfo(backup);
+                    FileInfo backupFile = new FileInfo(backup);
 
                     string currentDir = AppDomain.CurrentDomain.BaseDirectory;
-                    string temPath = Path.Combine(currentDir, @"API\temPt.doc");
+                    string templatePath = Path.Combine(currentDir, @"API\temPt.doc");
 
-                    FileInfo temp = new FileInfo(temPath);
+                    FileInfo template = new FileInfo(templatePath);
 
-                    if (temp.Exists)
+                    if (template.Exists)
                     {
-                        File.Copy(temp.FullName, origin.FullName, true);
+                        File.Copy(template.FullName, backupFile.FullName, true);
                     }
                 }
             }
@@ -115,23 +115,23 @@ namespace OfficeLib
                 // overwritten either way.
                 if (setget)
                 {
-                    FileInfo origin = new FileInfo(filename);
-                    FileInfo destan = new FileInfo(backup);
+                    FileInfo workFile = new FileInfo(filename);
+                    FileInfo backupFile = new FileInfo(backup);
 
-                    if (destan.Exists)
+                    if (backupFile.Exists)
                     {
-                        File.Copy(destan.FullName, origin.FullName, true);
+                        File.Copy(backupFile.FullName, workFile.FullName, true);
                     }
                     else
                     {
                         string currentDir = AppDomain.CurrentDomain.BaseDirectory;
-                        String temPath = Path.Combine(currentDir, @"API\temPt.doc");
+                        String templatePath = Path.Combine(currentDir, @"API\temPt.doc");
 
-                        FileInfo temp = new FileInfo(temPath);
+                        FileInfo template = new FileInfo(templatePath);
 
-                        if (temp.Exists)
+                        if (template.Exists)
                         {
-                            File.Copy(temp.FullName, origin.FullName, true);
+                            File.Copy(template.FullName, workFile.FullName, true);
                         }
                         else
                         {
@@ -145,12 +145,12 @@ namespace OfficeLib
                     // With setget false, the copy runs the other way, from the working file to the
                     // backup. A missing working file only shows the warning, and the method still
                     // returns true.
-                    FileInfo origin = new FileInfo(filename);
-                    FileInfo destan = new FileInfo(backup);
+                    FileInfo workFile = new FileInfo(filename);
+                    FileInfo backupFile = new FileInfo(backup);
 
-                    if (origin.Exists)
+                    if (workFile.Exists)
                     {
-                        File.Copy(origin.FullName, destan.FullName, true);
+                        File.Copy(workFile.FullName, backupFile.FullName, true);
                     }
                     else
                     {
