@@ -153,8 +153,7 @@ namespace InternetExplorer
             PropertyDescriptorCollection PropDC = TypeDescriptor.GetProperties(Typ);
             if (PropDC == null) return null;
             // Property names match regardless of case.
-            PropertyDescriptor PropD = PropDC.Find(PName, true);
-            return PropD;
+            return PropDC.Find(PName, true);
         }//GetCtrlProp
         public static string SetStruVal(string DKey, string Desc, string CName,string PName, string PValue)
         {
